@@ -1,7 +1,10 @@
 using System;
 using System.Collections;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using ActiproSoftware.SyntaxEditor;
+using CodeSmith.Studio;
 using Npgsql;
 using SchemaExplorer;
 using Xunit;
@@ -56,5 +59,20 @@ public class CacheEntryTests
         Assert.Null(entry.Value);
         Assert.Throws<InvalidCastException>(() => CacheEntry.FromDictionaryEntry(new DictionaryEntry(1, null)));
         Assert.Throws<InvalidCastException>(() => CacheEntry.FromDictionaryEntry(new DictionaryEntry("key", "value")));
+    }
+}
+
+public class TemplateSyntaxLanguageTests
+{
+    [Fact]
+    public void OutlinesTheMultiLineTemplateConstructs()
+    {
+        Document document = new Document();
+        document.Language = new TemplateSyntaxLanguage();
+        document.Text = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "template.txt"));
+
+        // Lines from-to: the directives, the comment, the script block, the long code block.
+        Assert.Equal(new[] { "0-2 ...", "3-4 ...", "5-10 ...", "11-13 ..." }, document.OutliningNodes.Select(node =>
+            document.OffsetToPosition(node.StartOffset).Line + "-" + document.OffsetToPosition(node.EndOffset).Line + " " + node.CollapsedText));
     }
 }

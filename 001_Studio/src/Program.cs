@@ -3,6 +3,7 @@ using System.Configuration;
 using System.IO;
 using System.Windows.Forms;
 using ActiproSoftware.SyntaxEditor;
+using CodeSmith.Studio;
 using SchemaExplorer;
 
 internal static class Program
@@ -30,6 +31,7 @@ internal static class Program
 
 		SyntaxEditor editor = new SyntaxEditor();
 		editor.Dock = DockStyle.Fill;
+		editor.Document.Language = new TemplateSyntaxLanguage();
 		if (args.Length > 0)
 			editor.Text = File.ReadAllText(args[0]);
 
