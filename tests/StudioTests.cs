@@ -64,15 +64,28 @@ public class CacheEntryTests
 
 public class TemplateSyntaxLanguageTests
 {
-    [Fact]
-    public void OutlinesTheMultiLineTemplateConstructs()
+    private static Document Open(string text)
     {
         Document document = new Document();
         document.Language = new TemplateSyntaxLanguage();
-        document.Text = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "template.txt"));
+        document.Text = text;
+        return document;
+    }
+
+    [Fact]
+    public void OutlinesTheMultiLineTemplateConstructs()
+    {
+        Document document = Open(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "template.txt")));
 
         // Lines from-to: the directives, the comment, the script block, the long code block.
         Assert.Equal(new[] { "0-2 ...", "3-4 ...", "5-10 ...", "11-13 ..." }, document.OutliningNodes.Select(node =>
             document.OffsetToPosition(node.StartOffset).Line + "-" + document.OffsetToPosition(node.EndOffset).Line + " " + node.CollapsedText));
+    }
+
+    [Fact]
+    public void ADirectiveRunBelowTheFirstLineStartsAtItsOwnLine()
+    {
+        // The trailing blank line makes the run's walk read past the last token.
+        Assert.Equal(5, Assert.Single(Open("Text\n<%@ A %>\n<%@ B %>\n").OutliningNodes).StartOffset);
     }
 }

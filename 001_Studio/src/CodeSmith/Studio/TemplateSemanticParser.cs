@@ -118,7 +118,7 @@ namespace CodeSmith.Studio
                         if (!IsLineComment(tokenStream.Document, endLineIndex))
                             break;
                     }
-                    startLineIndex = (endLineIndex == 0) ? 0 : endLineIndex + 1;
+                    startLineIndex = endLineIndex + 1;
                 }
                 lineIndex = currentPosition + 1;
                 for (; lineIndex <= tokenStream.Document.Lines.Count - 1; lineIndex++)
@@ -159,7 +159,7 @@ namespace CodeSmith.Studio
                         if (!IsLineComment(tokenStream.Document, endLineIndex))
                             break;
                     }
-                    startLineIndex = (endLineIndex == 0) ? 0 : endLineIndex + 1;
+                    startLineIndex = endLineIndex + 1;
                 }
                 lineIndex = currentPosition + 1;
                 for (; lineIndex <= tokenStream.Document.Lines.Count - 1; lineIndex++)
