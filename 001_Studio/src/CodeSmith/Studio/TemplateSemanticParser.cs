@@ -65,7 +65,7 @@ namespace CodeSmith.Studio
                 targetLangaugeSemanticParser.PreParseProxy(document, modification, rootLanguage);
         }
 
-        private bool IsLineComment(Document document, int lineIndex)
+        private bool IsDirectiveLine(Document document, int lineIndex)
         {
             int currentOffset = document.Lines[lineIndex].StartOffset;
             TextStream currentTextStream = document.GetTextStream(currentOffset);
@@ -115,7 +115,7 @@ namespace CodeSmith.Studio
                     endLineIndex = currentPosition - 1;
                     for (; endLineIndex >= 0; endLineIndex--)
                     {
-                        if (!IsLineComment(tokenStream.Document, endLineIndex))
+                        if (!IsDirectiveLine(tokenStream.Document, endLineIndex))
                             break;
                     }
                     startLineIndex = endLineIndex + 1;
@@ -123,7 +123,7 @@ namespace CodeSmith.Studio
                 lineIndex = currentPosition + 1;
                 for (; lineIndex <= tokenStream.Document.Lines.Count - 1; lineIndex++)
                 {
-                    if (!IsLineComment(tokenStream.Document, lineIndex))
+                    if (!IsDirectiveLine(tokenStream.Document, lineIndex))
                         break;
                 }
                 endLineIndex = lineIndex - 1;
@@ -156,7 +156,7 @@ namespace CodeSmith.Studio
                     endLineIndex = currentPosition - 1;
                     for (; endLineIndex >= 0; endLineIndex--)
                     {
-                        if (!IsLineComment(tokenStream.Document, endLineIndex))
+                        if (!IsDirectiveLine(tokenStream.Document, endLineIndex))
                             break;
                     }
                     startLineIndex = endLineIndex + 1;
@@ -164,7 +164,7 @@ namespace CodeSmith.Studio
                 lineIndex = currentPosition + 1;
                 for (; lineIndex <= tokenStream.Document.Lines.Count - 1; lineIndex++)
                 {
-                    if (!IsLineComment(tokenStream.Document, lineIndex))
+                    if (!IsDirectiveLine(tokenStream.Document, lineIndex))
                         break;
                 }
                 endLineIndex = lineIndex - 1;
