@@ -4,14 +4,14 @@ namespace CodeSmith.Studio
 {
     public class TemplateSemanticParser : SemanticDefaultParser
     {
-        private ISemanticParserProxy templateLangaugeSemanticParser = null;
-        private ISemanticParserProxy targetLangaugeSemanticParser = null;
+        private ISemanticParserProxy templateLanguageSemanticParser = null;
+        private ISemanticParserProxy targetLanguageSemanticParser = null;
         private bool outlineTargetLanguage = true;
 
-        public TemplateSemanticParser(ISemanticParserProxy templateLangaugeSemanticParser, ISemanticParserProxy targetLangaugeSemanticParser, bool outlineTargetLanguage)
+        public TemplateSemanticParser(ISemanticParserProxy templateLanguageSemanticParser, ISemanticParserProxy targetLanguageSemanticParser, bool outlineTargetLanguage)
         {
-            this.templateLangaugeSemanticParser = templateLangaugeSemanticParser;
-            this.targetLangaugeSemanticParser = targetLangaugeSemanticParser;
+            this.templateLanguageSemanticParser = templateLanguageSemanticParser;
+            this.targetLanguageSemanticParser = targetLanguageSemanticParser;
             this.outlineTargetLanguage = outlineTargetLanguage;
         }
 
@@ -42,11 +42,11 @@ namespace CodeSmith.Studio
         /// <param name="rootLanguage">The root language.</param>
         public override void TriggerActivated(Document document, Trigger trigger, SyntaxLanguage rootLanguage)
         {
-            if (templateLangaugeSemanticParser != null)
-                templateLangaugeSemanticParser.TriggerActivatedProxy(document, trigger, rootLanguage);
+            if (templateLanguageSemanticParser != null)
+                templateLanguageSemanticParser.TriggerActivatedProxy(document, trigger, rootLanguage);
             
-            if (targetLangaugeSemanticParser != null)
-                targetLangaugeSemanticParser.TriggerActivatedProxy(document, trigger, rootLanguage);
+            if (targetLanguageSemanticParser != null)
+                targetLanguageSemanticParser.TriggerActivatedProxy(document, trigger, rootLanguage);
         }
 
         /// <summary>
@@ -58,11 +58,11 @@ namespace CodeSmith.Studio
         /// <param name="rootLanguage">The root language.</param>
         public override void PreParse(Document document, DocumentModification modification, SyntaxLanguage rootLanguage)
         {
-            if (templateLangaugeSemanticParser != null)
-                templateLangaugeSemanticParser.PreParseProxy(document, modification, rootLanguage);
+            if (templateLanguageSemanticParser != null)
+                templateLanguageSemanticParser.PreParseProxy(document, modification, rootLanguage);
 
-            if (targetLangaugeSemanticParser != null)
-                targetLangaugeSemanticParser.PreParseProxy(document, modification, rootLanguage);
+            if (targetLanguageSemanticParser != null)
+                targetLanguageSemanticParser.PreParseProxy(document, modification, rootLanguage);
         }
 
         private bool IsDirectiveLine(Document document, int lineIndex)
@@ -310,17 +310,17 @@ namespace CodeSmith.Studio
             }
 
             // Outline template language stuff
-            if (tokenAction == OutliningNodeAction.None && templateLangaugeSemanticParser != null && (token.Language.Tag != null && token.Language.Tag.ToString() == StringDecoder.a("\u000E?7*6;.?\u0016;4=/;=?")))
+            if (tokenAction == OutliningNodeAction.None && templateLanguageSemanticParser != null && (token.Language.Tag != null && token.Language.Tag.ToString() == StringDecoder.a("\u000E?7*6;.?\u0016;4=/;=?")))
             {
                 tokenStream.Position = startingPosition;
-                templateLangaugeSemanticParser.GetTokenOutliningActionProxy(tokenStream, ref outliningKey, ref tokenAction);
+                templateLanguageSemanticParser.GetTokenOutliningActionProxy(tokenStream, ref outliningKey, ref tokenAction);
             }
 
             // Outline target language stuff
-            if (tokenAction == OutliningNodeAction.None && targetLangaugeSemanticParser != null && (OutlineTargetLanguage && (token.Language.Tag != null && token.Language.Tag.ToString() == StringDecoder.a("\u000E;(=?.\u0016;4=/;=?"))))
+            if (tokenAction == OutliningNodeAction.None && targetLanguageSemanticParser != null && (OutlineTargetLanguage && (token.Language.Tag != null && token.Language.Tag.ToString() == StringDecoder.a("\u000E;(=?.\u0016;4=/;=?"))))
             {
                 tokenStream.Position = startingPosition;
-                targetLangaugeSemanticParser.GetTokenOutliningActionProxy(tokenStream, ref outliningKey, ref tokenAction);
+                targetLanguageSemanticParser.GetTokenOutliningActionProxy(tokenStream, ref outliningKey, ref tokenAction);
             }
         }
 
@@ -332,11 +332,11 @@ namespace CodeSmith.Studio
         /// <param name="rootLanguage">The root language.</param>
         public override void PostParse(Document document, DocumentModification modification, SyntaxLanguage rootLanguage)
         {
-            if (templateLangaugeSemanticParser != null)
-                templateLangaugeSemanticParser.PostParseProxy(document, modification, rootLanguage);
+            if (templateLanguageSemanticParser != null)
+                templateLanguageSemanticParser.PostParseProxy(document, modification, rootLanguage);
 
-            if (targetLangaugeSemanticParser != null)
-                targetLangaugeSemanticParser.PostParseProxy(document, modification, rootLanguage);
+            if (targetLanguageSemanticParser != null)
+                targetLanguageSemanticParser.PostParseProxy(document, modification, rootLanguage);
         }
 
         public override void SetOutliningNodeCollapsedText(OutliningNode node)
@@ -352,12 +352,12 @@ namespace CodeSmith.Studio
                 node.CollapsedText = "...";
 
             if (node.CollapsedText == null || node.CollapsedText == string.Empty)
-                if (templateLangaugeSemanticParser != null)
-                    templateLangaugeSemanticParser.SetOutliningNodeCollapsedTextProxy(node);
+                if (templateLanguageSemanticParser != null)
+                    templateLanguageSemanticParser.SetOutliningNodeCollapsedTextProxy(node);
 
             if (node.CollapsedText == null || node.CollapsedText == string.Empty)
-                if (targetLangaugeSemanticParser != null)
-                    targetLangaugeSemanticParser.SetOutliningNodeCollapsedTextProxy(node);
+                if (targetLanguageSemanticParser != null)
+                    targetLanguageSemanticParser.SetOutliningNodeCollapsedTextProxy(node);
         }
     }
 }
