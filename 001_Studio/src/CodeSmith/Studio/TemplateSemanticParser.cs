@@ -203,7 +203,7 @@ namespace CodeSmith.Studio
 
                 // Move forward until an close tag is found
                 tokenStream.Position = startingPosition + 1;
-                while (!tokenStream.IsPastEnd && (tokenStream.Peek().LexicalState).Key != StringDecoder.a("\u000E?7*6;.?\u00195>?\u00186591\t.;.?"))
+                while (!tokenStream.IsPastEnd && tokenStream.Peek().LexicalState.Key != StringDecoder.a("\u000E?7*6;.?\u00195>?\u00186591\t.;.?"))
                 {
                     tokenStream.Read();
                 }
@@ -232,7 +232,7 @@ namespace CodeSmith.Studio
 
                 // Move backwards until an open tag is found
                 tokenStream.Position = startingPosition - 1;
-                while (tokenStream.Position > 1 && (tokenStream.Peek().LexicalState).Key != StringDecoder.a("\u000E?7*6;.?\u00195>?\u00186591\t.;.?"))
+                while (tokenStream.Position > 1 && tokenStream.Peek().LexicalState.Key != StringDecoder.a("\u000E?7*6;.?\u00195>?\u00186591\t.;.?"))
                 {
                     tokenStream.ReadReverse();
                 }
@@ -264,17 +264,17 @@ namespace CodeSmith.Studio
                         {
                             Token tmpToken = tokenStream.ReadReverse();
 
-                            if ((tmpToken.LexicalState).Key == StringDecoder.a("\u000E?7*6;.?\u001F\"*(?))354\t.;.?"))
+                            if (tmpToken.LexicalState.Key == StringDecoder.a("\u000E?7*6;.?\u001F\"*(?))354\t.;.?"))
                             {
                                 outliningKey = null;
                                 tokenAction = OutliningNodeAction.None;
                             }
-                            else if ((tmpToken.LexicalState).Key == StringDecoder.a("\u000E?7*6;.?\u00195>?\u00186591\t.;.?"))
+                            else if (tmpToken.LexicalState.Key == StringDecoder.a("\u000E?7*6;.?\u00195>?\u00186591\t.;.?"))
                             {
                                 outliningKey = null;
                                 tokenAction = OutliningNodeAction.None;
                             }
-                            else if ((tmpToken.LexicalState).Key == StringDecoder.a("\u000E?7*6;.?\t9(3*.\t.;(.\u000E;=\t.;.?"))
+                            else if (tmpToken.LexicalState.Key == StringDecoder.a("\u000E?7*6;.?\t9(3*.\t.;(.\u000E;=\t.;.?"))
                             {
                                 outliningKey = null;
                                 tokenAction = OutliningNodeAction.None;
@@ -289,17 +289,17 @@ namespace CodeSmith.Studio
                         {
                             Token tmpToken = tokenStream.Peek();
 
-                            if ((tmpToken.LexicalState).Key == StringDecoder.a("\u000E?7*6;.?\u001F\"*(?))354\t.;.?"))
+                            if (tmpToken.LexicalState.Key == StringDecoder.a("\u000E?7*6;.?\u001F\"*(?))354\t.;.?"))
                             {
                                 outliningKey = null;
                                 tokenAction = OutliningNodeAction.None;
                             }
-                            else if ((tmpToken.LexicalState).Key == StringDecoder.a("\u000E?7*6;.?\u00195>?\u00186591\t.;.?"))
+                            else if (tmpToken.LexicalState.Key == StringDecoder.a("\u000E?7*6;.?\u00195>?\u00186591\t.;.?"))
                             {
                                 outliningKey = null;
                                 tokenAction = OutliningNodeAction.None;
                             }
-                            else if ((tmpToken.LexicalState).Key == StringDecoder.a("\u000E?7*6;.?\t9(3*.\u001F4>\u000E;=\t.;.?"))
+                            else if (tmpToken.LexicalState.Key == StringDecoder.a("\u000E?7*6;.?\t9(3*.\u001F4>\u000E;=\t.;.?"))
                             {
                                 outliningKey = null;
                                 tokenAction = OutliningNodeAction.None;
