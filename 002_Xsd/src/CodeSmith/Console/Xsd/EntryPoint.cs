@@ -59,7 +59,7 @@ namespace CodeSmith.Console.Xsd
         /// </summary>
         private static void OutputHeader()
         {
-            System.Console.WriteLine("Forgeworks Schema Console v5.1.1.8242\r\nCopyright (c) 2002-2009 Forgeworks Labs.  All rights reserved.\r\n");
+            System.Console.WriteLine("Forgeworks Schema Console v" + ThisAssembly.AssemblyInformationalVersion + "\r\n" + ThisAssembly.AssemblyCopyright + "\r\n");
         }
 
         /// <summary>
